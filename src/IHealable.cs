@@ -1,0 +1,4 @@
+public interface IHealable
+{
+    void Heal(int amount);
+}

@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public struct RunStats
+{
+    public int roomsCleared;
+    public int enemiesKilled;
+    public float time;
+    public int commits;
+}
