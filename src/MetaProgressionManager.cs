@@ -139,6 +139,7 @@ public class MetaProgressionManager : MonoBehaviour
     {
         MetaTreeUI ui = UIManager.Instance.Get<MetaTreeUI>();
         ui.PurchaseClicked += OnPurchaseClicked;
+        ui.Shown += RefreshMetaTreeUI;
     }
 
     private void OnPurchaseClicked(int nodeIndex)
@@ -204,6 +205,7 @@ public class MetaProgressionManager : MonoBehaviour
     {
         MetaTreeUI ui = UIManager.Instance?.Get<MetaTreeUI>();
         if (ui != null) ui.PurchaseClicked -= OnPurchaseClicked;
+        if (ui != null) ui.Shown -= RefreshMetaTreeUI;
     }
 }
 

@@ -119,7 +119,7 @@ public class RoomController : MonoBehaviour
     }
 
     /// <summary>Spawns a visual pickup in the world. Handled by a simple component.</summary>
-    private void SpawnLootPickup(LootDrop drop, Vector3 position)
+    public void SpawnLootPickup(LootDrop drop, Vector3 position)
     {
         var go = new GameObject("LootPickup")
         {

@@ -131,6 +131,9 @@ public class RunManager : MonoBehaviour
                 ApplyLootDrop(drop);
             }
         }
+
+        if (room.definition.RoomType == RoomType.Boss)
+            NextFloor();
     }
 
     #endregion
