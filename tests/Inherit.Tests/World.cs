@@ -43,6 +43,8 @@ public abstract class World
     {
         Do("scene UITest");
         Player.transform.position = new Vector3(100f, 0f);
+        Wait(0.6f);
+        Player.Heal(100);
     }
 
     protected static EnemyController[] Enemies() =>
