@@ -38,8 +38,9 @@ public class GameFlowTests : World
     [Fact]
     public void PlayLeadsThroughTheInitialCompileToTheHud()
     {
-        Do("click Play");
+        Do("click Play", "hold d 0.5");
         Assert.Equal(GameState.InitialCompile, State);
+        Assert.Equal(Vector3.zero, Player.transform.position);
         Assert.Contains("Class: [Warrior]", Screen);
         Assert.Contains("Impl: [Walk]", Do("click ClassConfirm"));
         Do("click ImplConfirm");
@@ -85,8 +86,10 @@ public class GameFlowTests : World
         Play();
         Compilation.AddClassScroll(Content.Rogue);
         GameObject terminal = StandIn.Objects.First(o => o.name == "Terminal" && o.activeInHierarchy);
+        Assert.DoesNotContain("Prompt[E]", Screen);
         Player.transform.position = terminal.transform.position;
         Do("press e");
+        Assert.Contains("Prompt[E]", Screen);
         Assert.Equal(GameState.Terminal, State);
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains("<Compile>", Screen);
