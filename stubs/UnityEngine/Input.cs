@@ -66,8 +66,5 @@ namespace UnityEngine.InputSystem
     }
 
     [Serializable]
-    public class InputAction
-    {
-        public string name;
-    }
+    public class InputAction { }
 }

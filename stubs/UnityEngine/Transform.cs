@@ -20,8 +20,6 @@ namespace UnityEngine
         }
 
         public Transform root => parent is null ? this : parent.root;
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)

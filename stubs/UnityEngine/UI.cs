@@ -16,7 +16,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
 
         public void Invoke()
         {
@@ -29,7 +28,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
 
         public void Invoke(T0 arg0)
         {
@@ -54,8 +52,6 @@ namespace UnityEngine.UI
     {
         private float _value;
 
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
         public UnityEvent<float> onValueChanged { get; private set; } = new UnityEvent<float>();
 
         public float value
@@ -63,14 +59,14 @@ namespace UnityEngine.UI
             get => _value;
             set
             {
-                float clamped = Math.Clamp(value, minValue, maxValue);
+                float clamped = Math.Clamp(value, 0f, 1f);
                 if (clamped == _value) return;
                 _value = clamped;
                 onValueChanged.Invoke(clamped);
             }
         }
 
-        public void SetValueWithoutNotify(float input) => _value = Math.Clamp(input, minValue, maxValue);
+        public void SetValueWithoutNotify(float input) => _value = Math.Clamp(input, 0f, 1f);
     }
 
     public class Toggle : Selectable

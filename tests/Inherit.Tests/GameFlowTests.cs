@@ -144,7 +144,12 @@ public class GameFlowTests : World
     [Fact]
     public void QuitEndsTheProgram()
     {
-        Do("click Quit");
+        StringWriter output = new StringWriter();
+        System.Console.SetOut(output);
+        System.Console.SetIn(new StringReader("click Quit\nlook\n"));
+        Program.Main(new[] { "1" });
+        System.Console.SetOut(new StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
         Assert.True(Application.quitRequested);
+        Assert.Equal(2, output.ToString().Split("[MainMenuUI]").Length - 1);
     }
 }
