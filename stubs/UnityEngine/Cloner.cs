@@ -48,7 +48,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = t.Assembly == typeof(Object).Assembly || f.IsPublic || f.IsDefined(typeof(SerializeField));
-                    if (serialized && !f.IsNotSerialized && !f.IsInitOnly)
+                    if (serialized && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly)
                         f.SetValue(target, CloneValue(f.GetValue(source), map));
                 }
             }
@@ -72,7 +72,7 @@ namespace UnityEngine
                     foreach (object item in list) newList.Add(CloneValue(item, map));
                     return newList;
             }
-            if (value.GetType().IsValueType || !value.GetType().IsSerializable) return value;
+            if (value.GetType().IsValueType || !value.GetType().IsDefined(typeof(SerializableAttribute), false)) return value;
             object clone = Activator.CreateInstance(value.GetType(), true);
             CopyFields(value, clone, map);
             return clone;
