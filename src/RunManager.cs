@@ -38,6 +38,7 @@ public class RunManager : MonoBehaviour
     public void BeginRun()
     {
         Stats = new RunStats();
+        UIManager.Instance.Get<InGameHUD>().SetCommitCount(Stats.commits);
         _runTimer = 0f;
         _isRunning = true;
         CurrentFloorIndex = -1;

@@ -65,7 +65,7 @@ namespace InheritHost
             EnemyDefinition_SO assert = Enemy(c, "Assert", EnemyBehaviour.Static, 12, 0f, 3, 1.5f, 6f, 4f, 2, c.CommonLoot);
             EnemyDefinition_SO thread = Enemy(c, "Thread", EnemyBehaviour.Swarm, 4, 3f, 2, 0.8f, 9f, 1f, 1, null);
             EnemyDefinition_SO heisenbug = Enemy(c, "Heisenbug", EnemyBehaviour.Ambush, 10, 3.5f, 8, 1.2f, 8f, 1.2f, 3, c.CommonLoot);
-            EnemyDefinition_SO kernelPanic = Enemy(c, "KernelPanic", EnemyBehaviour.Chase, 40, 1.5f, 10, 1.5f, 10f, 1.5f, 10, c.BossLoot);
+            EnemyDefinition_SO kernelPanic = Enemy(c, "KernelPanic", EnemyBehaviour.Chase, 40, 1.5f, 10, 1.5f, 10f, 1.5f, 10, c.CommonLoot);
             c.Enemies = new[] { bug, nullPointer, daemon, assert, thread, heisenbug, kernelPanic };
 
             // --- Rooms and floors ---
@@ -74,13 +74,13 @@ namespace InheritHost
             c.CacheMiss = Room("CacheMiss", RoomType.Combat, null, GateType.None, Spawn(heisenbug, 1), Spawn(bug, 1));
             c.Vault = Room("Vault", RoomType.Treasure, c.VaultLoot, GateType.Pit);
             c.TerminalRoom = Room("TerminalRoom", RoomType.Terminal, null, GateType.None);
-            c.Kernel = Room("Kernel", RoomType.Boss, null, GateType.None, Spawn(kernelPanic, 1));
+            c.Kernel = Room("Kernel", RoomType.Boss, c.BossLoot, GateType.None, Spawn(kernelPanic, 1));
             Set(c.TerminalRoom, new { _roomPrefab = TerminalRoomPrefab(c, assets.transform) });
 
             c.Floors = new[]
             {
                 Asset<FloorDefinition_SO>("Floor1", new { _floorName = "Userland", _floorNumber = 1, _transitionText = "Floor 1: Userland", _combatRooms = new[] { c.LoopHall, c.StackFrame }, _treasureRooms = new[] { c.Vault }, _terminalRoom = c.TerminalRoom, _bossRoom = c.Kernel, _combatRoomCount = 2, _treasureRoomCount = 1, _guaranteedInterfaces = new[] { c.Dashable }, _guaranteedImplementations = new[] { c.Sprint } }),
-                Asset<FloorDefinition_SO>("Floor2", new { _floorName = "Kernel Space", _floorNumber = 2, _transitionText = "Floor 2: Kernel Space", _combatRooms = new[] { c.CacheMiss, c.StackFrame }, _treasureRooms = new[] { c.Vault }, _bossRoom = c.Kernel, _combatRoomCount = 2, _treasureRoomCount = 1, _guaranteedInterfaces = new InterfaceDefinition_SO[0], _guaranteedImplementations = new[] { c.Blink } }),
+                Asset<FloorDefinition_SO>("Floor2", new { _floorName = "Kernel Space", _floorNumber = 2, _transitionText = "Floor 2: Kernel Space", _combatRooms = new[] { c.CacheMiss, c.StackFrame }, _treasureRooms = new[] { c.Vault }, _terminalRoom = c.TerminalRoom, _bossRoom = c.Kernel, _combatRoomCount = 2, _treasureRoomCount = 1, _guaranteedInterfaces = new InterfaceDefinition_SO[0], _guaranteedImplementations = new[] { c.Blink } }),
             };
 
             // --- Meta tree ---
@@ -91,7 +91,7 @@ namespace InheritHost
                 Node(c, "MageClass", "Unlocks the Mage", 10, MetaNodeType.UnlockClass, new { _unlockedClass = c.Mage, _prerequisites = new[] { memory } }),
                 Node(c, "ExtraSlot", "+1 interface slot", 15, MetaNodeType.SlotExpansion, new { _additionalSlots = 1 }),
                 Node(c, "DashContract", "Start with IDashable", 8, MetaNodeType.StartingInterface, new { _startingInterface = c.Dashable }),
-                Node(c, "TeleportImpl", "Start with Teleport", 8, MetaNodeType.StartingImplementation, new { _startingImplementation = c.Teleport }),
+                Node(c, "SprintImpl", "Start with Sprint", 8, MetaNodeType.StartingImplementation, new { _startingImplementation = c.Sprint }),
             };
 
             // --- UI prefabs ---
@@ -130,7 +130,7 @@ namespace InheritHost
 
             GameObject terminal = new GameObject("Terminal");
             terminal.transform.SetParent(room.transform);
-            terminal.transform.localPosition = new Vector3(0f, 3f);
+            terminal.transform.localPosition = new Vector3(4f, 3f);
             terminal.AddComponent<SpriteRenderer>().sprite = c.Blank;
             terminal.AddComponent<SimpleBob>();
 

@@ -46,7 +46,7 @@ public class BuildRulesTests : World
         Compilation.StartNewRun();
         Assert.Equal(new[] { Content.Mage }, build.foundClasses);
         Assert.Equal(new[] { Content.Dashable }, build.foundInterfaces);
-        Assert.Equal(new[] { Content.Teleport }, build.foundImplementations);
+        Assert.Equal(new[] { Content.Sprint }, build.foundImplementations);
         Assert.Equal(3, build.maxInterfaceSlots);
         Assert.Equal(20, Meta.BonusHP);
     }

@@ -8,7 +8,7 @@ using Xunit;
 public class FloorTests : World
 {
     [Fact]
-    public void AFloorHoldsItsDefinitionsRooms_EachBesideAndJoinedToTheOneBefore()
+    public void AFloorHoldsItsDefinitionsRooms_EachBesideTheOneBefore_AndGatedRoomsOffTheWay()
     {
         for (int seed = 0; seed < 40; seed++)
         {
@@ -18,19 +18,27 @@ public class FloorTests : World
                 layout.rooms.Select(r => r.definition.RoomType));
             Assert.Same(layout.rooms[0], layout.startRoom);
             Assert.Equal(layout.rooms.Count, layout.rooms.Select(r => r.gridPosition).Distinct().Count());
-            for (int i = 1; i < layout.rooms.Count; i++)
+            foreach (RoomInstance room in layout.rooms)
             {
-                Vector2Int step = layout.rooms[i].gridPosition - layout.rooms[i - 1].gridPosition;
-                Assert.Equal(1, System.Math.Abs(step.x) + System.Math.Abs(step.y));
-                Assert.Contains(layout.rooms[i], layout.rooms[i - 1].connections);
-                Assert.Contains(layout.rooms[i - 1], layout.rooms[i].connections);
+                foreach (RoomInstance next in room.connections)
+                {
+                    Vector2Int step = next.gridPosition - room.gridPosition;
+                    Assert.Equal(1, System.Math.Abs(step.x) + System.Math.Abs(step.y));
+                    Assert.Contains(room, next.connections);
+                }
             }
+
+            RoomInstance vault = layout.rooms.Single(r => r.definition.RequiredGate != GateType.None);
+            Assert.NotSame(layout.rooms.Last(), Assert.Single(vault.connections));
+            List<RoomInstance> way = layout.rooms.Where(r => r != vault).ToList();
+            for (int i = 1; i < way.Count; i++)
+                Assert.Contains(way[i], way[i - 1].connections);
         }
 
-        FloorDefinition_SO noCombat = Fields.Asset<FloorDefinition_SO>("NoCombat", new { _treasureRooms = new[] { Content.Vault }, _bossRoom = Content.Kernel });
+        FloorDefinition_SO noCombat = Fields.Asset<FloorDefinition_SO>("NoCombat", new { _treasureRooms = new[] { Content.Vault }, _treasureRoomCount = 1, _terminalRoom = Content.TerminalRoom, _bossRoom = Content.Kernel });
         FloorLayout fallback = FloorGenerator.Generate(noCombat);
-        Assert.Same(Content.Vault, fallback.startRoom.definition);
-        Assert.Same(Content.Kernel, fallback.rooms.Last().definition);
+        Assert.Same(Content.TerminalRoom, fallback.startRoom.definition);
+        Assert.Same(fallback.startRoom, fallback.rooms[0].connections.Single());
     }
 
     [Fact]
@@ -80,7 +88,7 @@ public class FloorTests : World
         RoomInstance before = vault.connections[0];
         before.isCleared = true;
         Player.transform.position = before.spawnedRoot.GetComponentsInChildren<DoorInteractable>()
-            .Single(d => (Vector2)d.transform.position != (Vector2)door.transform.position && Vector2.Distance(d.transform.position, FloorSpawner.RoomCentre(vault)) < 10f).transform.position;
+            .OrderBy(d => Vector2.Distance(d.transform.position, FloorSpawner.RoomCentre(vault))).First().transform.position;
         Compilation.UnequipInterface(Content.Movable);
         Do("press e");
         Assert.NotSame(vault, Run.CurrentRoom);
@@ -102,9 +110,10 @@ public class FloorTests : World
         Assert.Contains("Message: Floor 2: Kernel Space", Do("wait 0.3"));
         Do("wait 1");
         Assert.Equal(1, Run.CurrentFloorIndex);
+        Assert.True(Compilation.Build.foundClasses.Contains(Content.Rogue) && Compilation.Build.foundOverrides.Contains(Content.Thorns));
         Assert.Same(Run.CurrentLayout.startRoom, Run.CurrentRoom);
         Assert.Contains("Floor: Floor 2: Kernel Space", Screen);
-        Assert.Equal(4, StandIn.Objects.Count(o => o.GetComponent<RoomController>() != null));
+        Assert.Equal(5, StandIn.Objects.Count(o => o.GetComponent<RoomController>() != null));
 
         ClearBoss();
         Do("wait 0.5");

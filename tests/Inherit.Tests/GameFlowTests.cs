@@ -122,6 +122,7 @@ public class GameFlowTests : World
         Do("click Retry");
         Assert.Equal(GameState.InitialCompile, State);
         Play();
+        Assert.Contains("CommitCount: 0", Screen);
         Player.TakeDamage(1000, null);
         Do("wait 0.5", "click Menu");
         Assert.Equal(GameState.MainMenu, State);
