@@ -41,6 +41,7 @@ public class PlayerController : MonoBehaviour, IDamageable, IHealable
     private float _invincibleTimer;
     private float _attackCooldownTimer;
     private float _dashCooldownTimer;
+    private float _dashTimer;
 
     // ------------------------------------------------------------------
     // Events
@@ -128,6 +129,7 @@ public class PlayerController : MonoBehaviour, IDamageable, IHealable
         if (IsDead) return;
 
         // Movement
+        if (_dashTimer > 0) return;
         _rb.linearVelocity = _moveInput * Speed;
     }
 
@@ -207,6 +209,7 @@ public class PlayerController : MonoBehaviour, IDamageable, IHealable
         Vector2 dashDir = _moveInput.normalized;
         _rb.linearVelocity = dashDir * _dashForce;
         _invincibleTimer = _dashDuration;
+        _dashTimer = _dashDuration;
     }
 
     #endregion
@@ -219,6 +222,8 @@ public class PlayerController : MonoBehaviour, IDamageable, IHealable
             _attackCooldownTimer -= Time.deltaTime;
         if (_dashCooldownTimer > 0)
             _dashCooldownTimer -= Time.deltaTime;
+        if (_dashTimer > 0)
+            _dashTimer -= Time.deltaTime;
 
         var hud = UIManager.Instance?.Get<InGameHUD>();
         if (hud == null) return;

@@ -28,7 +28,7 @@ public class RoomController : MonoBehaviour
         if (_isActive) return;
         _isActive = true;
 
-        if (Room.isCleared) return;
+        if (Room.isCleared || _enemies.Count > 0) return;
 
         // Spawn enemies from the room definition
         if (Room.definition != null && Room.definition.EnemySpawns != null)

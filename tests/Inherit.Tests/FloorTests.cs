@@ -84,6 +84,16 @@ public class FloorTests : World
         Vector2 offset = Player.transform.position - FloorSpawner.RoomCentre(Run.CurrentRoom);
         Assert.True(Mathf.Abs(offset.x) < 10f && Mathf.Abs(offset.y) < 6f);
 
+        // Back in through the cleared room's door after a kill: the survivors wait, no new wave
+        RoomInstance next = Run.CurrentRoom;
+        EnemyController[] wave = Enemies();
+        wave[0].TakeDamage(999, null);
+        Player.transform.position = door.transform.position;
+        Do("press e");
+        Assert.Equal(wave.Skip(1), Enemies());
+        foreach (EnemyController enemy in Enemies()) enemy.TakeDamage(999, null);
+        Assert.True(next.isCleared);
+
         RoomInstance vault = Run.CurrentLayout.rooms.Single(r => r.definition.RequiredGate == GateType.Pit);
         RoomInstance before = vault.connections[0];
         before.isCleared = true;

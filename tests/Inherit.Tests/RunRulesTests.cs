@@ -17,10 +17,12 @@ public class RunRulesTests : World
         Wait(0.6f);
         Player.TakeDamage(10, null);
         Wait(0.6f);
+        float from = Player.transform.position.x;
         Do("hold d+space 0.05");
         Player.TakeDamage(10, null);
         Assert.Equal(80, Player.CurrentHP);
         Wait(0.2f);
+        Assert.True(Player.transform.position.x - from > 2f);
         Player.TakeDamage(10, null);
         Assert.Equal(70, Player.CurrentHP);
 
